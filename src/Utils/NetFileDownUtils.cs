@@ -1,0 +1,73 @@
+/*
+ * Downloads a URL into one byte array sized from the response's reported length, publishes
+ * progress as percent text after each read, and then writes the whole array to the file at sPath.
+ */
+using System;
+using System.Net;
+using System.IO;
+
+namespace Velleno.Base.Utils
+{
+    public class NetFileDownUtils
+    {
+        public string percent { get; private set; }
+
+        private void DownUpdateFile(string sUrl, string sPath)
+        {
+            WebClient wc = new WebClient();
+            long startPosition = 0;
+            WebRequest myReq = WebRequest.Create(sUrl);
+
+            // GetResponse sits outside the try, so its WebException reaches the caller unwrapped;
+            // inside the try, a WebException is rewrapped as a plain Exception that keeps the
+            // message and the inner exception.
+            WebResponse myResp = myReq.GetResponse();
+            long totalBytes = myResp.ContentLength;
+            startPosition = totalBytes;
+
+
+
+            try
+            {
+                Stream ns = myResp.GetResponseStream();
+                StreamReader sr = new StreamReader(ns);
+                byte[] b = new byte[totalBytes];
+                int i1 = b.Length;
+                int curPosition = 0;
+                while (totalBytes > 0)
+                {
+                    // Each read fills the buffer from curPosition with at most the bytes still
+                    // free, and the loop ends when a read returns zero.
+                    int num = ns.Read(b, curPosition, i1);
+                    if (num == 0)
+                    {
+                        break;
+                    }
+                    else
+                    {
+                        curPosition = curPosition + num;
+                        i1 = i1 - num;
+
+                        //读取进度  
+                        float l1 = curPosition / 1024f;
+                        float l2 = b.Length / 1024f;
+                        // With a 2048-byte buffer and 1024 bytes read, this is 1 divided by 2,
+                        // times 100, giving '50%'; the division by 1024 cancels out.
+                        int percentage = Convert.ToInt32((l1 / l2) * 100);
+                        percent = percentage.ToString() + "%";
+                    }
+                }
+
+                FileStream fs = new FileStream(@sPath, FileMode.Create, FileAccess.Write);//创建写入文件
+                fs.Write(b, 0, b.Length);//写入下载数据  
+                ns.Close();
+                sr.Close();
+                fs.Close();
+            }
+            catch (WebException e)
+            {
+                throw new Exception(e.Message, e);
+            }
+        }
+    }
+}
