@@ -325,13 +325,13 @@ namespace Velleno.Base.Utils
                     TreeNode treeNode = new TreeNode();
                     treeNode.Name = dataTable.Rows[i][0].ToString();
                     treeNode.Text = dataTable.Rows[i][1].ToString();
-                    treeNode.ToolTipText = string.Format("[{0}]{1}", treeView.Name, treeView.Text);
-                    treeView.SelectedNode.Nodes.Add(treeNode);
+                    treeNode.ToolTipText = string.Format("[{0}]{1}", treeNode.Name, treeNode.Text);
+                    treeView.Nodes.Add(treeNode);
                 }
             }catch{}
             if (isExpand)
             {
-                treeView.SelectedNode.Expand();
+                treeView.ExpandAll();
             }
             return tableCount;
         }
@@ -351,7 +351,7 @@ namespace Velleno.Base.Utils
             }
             if (isExpand)
             {
-                treeView.SelectedNode.Expand();
+                treeView.ExpandAll();
             }
             return tableCount;
         }

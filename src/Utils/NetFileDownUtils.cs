@@ -12,7 +12,7 @@ namespace Velleno.Base.Utils
     {
         public string percent { get; private set; }
 
-        private void DownUpdateFile(string sUrl, string sPath)
+        public void DownUpdateFile(string sUrl, string sPath)
         {
             WebClient wc = new WebClient();
             long startPosition = 0;
