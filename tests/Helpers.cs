@@ -79,12 +79,12 @@ namespace Velleno.Base.Tests
         }
 
         /// <summary>
-        /// An executable shell script that writes its path into marker when started.
+        /// An executable shell script that adds its path as a line to marker when started.
         /// </summary>
         public static string MarkerProgram(string folder, string name, string marker)
         {
             string path = Path.Combine(folder, name);
-            File.WriteAllText(path, "#!/bin/sh\necho \"$0\" > '" + marker + "'\n");
+            File.WriteAllText(path, "#!/bin/sh\necho \"$0\" >> '" + marker + "'\n");
             Process.Start("chmod", "+x " + path).WaitForExit();
             return path;
         }
@@ -104,7 +104,7 @@ namespace Velleno.Base.Tests
         /// </summary>
         public static Process StartServer(string fileName, string arguments, int port)
         {
-            Process process = Process.Start(new ProcessStartInfo(fileName, arguments) { UseShellExecute = false, RedirectStandardOutput = true });
+            Process process = Process.Start(new ProcessStartInfo(fileName, arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true });
             for (int i = 0; i < 100; i++)
             {
                 try

@@ -3,7 +3,7 @@
  * basicHttpBinding on the address in its .config (127.0.0.1) and answers from a data file of
  * applications (product, help address, newest version, download address); ApplicationCollect
  * appends what it received as one line to a log file and prints it.
- * Usage: mono DatacenterService.exe
+ * Usage: mono DatacenterService.exe [address [dataFile [logFile]]]
  */
 using System;
 using System.Configuration;
@@ -27,10 +27,7 @@ namespace DatacenterService
             this.logFile = logFile;
         }
 
-        /// <summary>
-        /// Hosts the service on address until the returned host is closed.
-        /// </summary>
-        public static ServiceHost Open(string address, string dataFile, string logFile)
+        private static ServiceHost Open(string address, string dataFile, string logFile)
         {
             ServiceHost host = new ServiceHost(new DatacenterServiceStandIn(dataFile, logFile), new Uri(address));
             host.AddServiceEndpoint(typeof(IDatacenterService), new BasicHttpBinding(), "");
@@ -38,11 +35,14 @@ namespace DatacenterService
             return host;
         }
 
-        public static void Main()
+        /// <summary>
+        /// Arguments, each optional, override the .config: address, data file, log file.
+        /// </summary>
+        public static void Main(string[] args)
         {
             string baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
-            string address = ConfigurationManager.AppSettings["address"];
-            ServiceHost host = Open(address, Path.Combine(baseDirectory, ConfigurationManager.AppSettings["dataFile"]), Path.Combine(baseDirectory, ConfigurationManager.AppSettings["logFile"]));
+            string address = args.Length > 0 ? args[0] : ConfigurationManager.AppSettings["address"];
+            ServiceHost host = Open(address, Path.Combine(baseDirectory, args.Length > 1 ? args[1] : ConfigurationManager.AppSettings["dataFile"]), Path.Combine(baseDirectory, args.Length > 2 ? args[2] : ConfigurationManager.AppSettings["logFile"]));
             Console.WriteLine("Datacenter service stand-in on " + address + "; press Enter to stop.");
             Console.ReadLine();
             host.Close();
