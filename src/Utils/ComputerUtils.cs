@@ -302,11 +302,11 @@ namespace Velleno.Base.Utils
                 // Process names carry no extension, so appName must end in '.exe' to match:
                 // 'app.exe' matches a process named 'App'. Every match is killed, not only the
                 // first, and the result is true if any matched; an exception from Kill is not
-                // caught and ends the loop.
+                // caught and ends the loop. Mono lists a process's threads as null entries.
                 if (item.ProcessName.ToLower() + ".exe" == appName.ToLower())
                 {
                     for (int i = 0; i < item.Threads.Count; i++)
-                        item.Threads[i].Dispose();
+                        if (item.Threads[i] != null) item.Threads[i].Dispose();
                     item.Kill();
                     bSuccess = true;
                 }
