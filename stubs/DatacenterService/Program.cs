@@ -27,14 +27,6 @@ namespace DatacenterService
             this.logFile = logFile;
         }
 
-        private static ServiceHost Open(string address, string dataFile, string logFile)
-        {
-            ServiceHost host = new ServiceHost(new DatacenterServiceStandIn(dataFile, logFile), new Uri(address));
-            host.AddServiceEndpoint(typeof(IDatacenterService), new BasicHttpBinding(), "");
-            host.Open();
-            return host;
-        }
-
         /// <summary>
         /// Arguments, each optional, override the .config: address, data file, log file.
         /// </summary>
@@ -42,7 +34,11 @@ namespace DatacenterService
         {
             string baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
             string address = args.Length > 0 ? args[0] : ConfigurationManager.AppSettings["address"];
-            ServiceHost host = Open(address, Path.Combine(baseDirectory, args.Length > 1 ? args[1] : ConfigurationManager.AppSettings["dataFile"]), Path.Combine(baseDirectory, args.Length > 2 ? args[2] : ConfigurationManager.AppSettings["logFile"]));
+            string dataFile = Path.Combine(baseDirectory, args.Length > 1 ? args[1] : ConfigurationManager.AppSettings["dataFile"]);
+            string logFile = Path.Combine(baseDirectory, args.Length > 2 ? args[2] : ConfigurationManager.AppSettings["logFile"]);
+            ServiceHost host = new ServiceHost(new DatacenterServiceStandIn(dataFile, logFile), new Uri(address));
+            host.AddServiceEndpoint(typeof(IDatacenterService), new BasicHttpBinding(), "");
+            host.Open();
             Console.WriteLine("Datacenter service stand-in on " + address + "; press Enter to stop.");
             Console.ReadLine();
             host.Close();
