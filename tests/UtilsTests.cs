@@ -2,7 +2,11 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Mail;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using Velleno.Base.Utils;
 using Xunit;
 
@@ -61,6 +65,37 @@ namespace Velleno.Base.Tests
             Assert.Equal(content, File.ReadAllBytes(Path.Combine(folder, "copy.bin")));
             Assert.Equal("100%", download.percent);
             Assert.False(File.Exists(Path.Combine(folder, "none.bin")));
+
+            // A response with no length is read to its end; one cut short is an error, not a file.
+            download.DownUpdateFile("http://127.0.0.1:" + ServeOnce("HTTP/1.0 200 OK\r\n\r\nlot 42"), Path.Combine(folder, "streamed.txt"));
+            Assert.Equal("lot 42", File.ReadAllText(Path.Combine(folder, "streamed.txt")));
+            Assert.ThrowsAny<Exception>(() => download.DownUpdateFile("http://127.0.0.1:" + ServeOnce("HTTP/1.0 200 OK\r\nContent-Length: 100\r\n\r\nlot 42"), Path.Combine(folder, "short.txt")));
+            Assert.False(File.Exists(Path.Combine(folder, "short.txt")));
+        }
+
+        /// <summary>
+        /// Answers one request with the given response, then closes the connection; returns the port.
+        /// </summary>
+        private static int ServeOnce(string response)
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            new Thread(() =>
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                {
+                    NetworkStream stream = client.GetStream();
+                    string request = "";
+                    while (!request.EndsWith("\r\n\r\n"))
+                    {
+                        request += (char)stream.ReadByte();
+                    }
+                    byte[] bytes = Encoding.ASCII.GetBytes(response);
+                    stream.Write(bytes, 0, bytes.Length);
+                }
+                listener.Stop();
+            }).Start();
+            return ((IPEndPoint)listener.LocalEndpoint).Port;
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 /*
- * Downloads a URL into one byte array sized from the response's reported length, publishes
- * progress as percent text after each read, and then writes the whole array to the file at sPath.
+ * Downloads a URL into one byte array sized from the response's reported length (or, with none,
+ * from the body read first), publishes progress as percent text after each read, and then writes
+ * the whole array to the file at sPath; a body cut short is an error and writes no file.
  */
 using System;
 using System.Net;
@@ -31,6 +32,14 @@ namespace Velleno.Base.Utils
             {
                 Stream ns = myResp.GetResponseStream();
                 StreamReader sr = new StreamReader(ns);
+                if (totalBytes < 0)
+                {
+                    // No length was sent: read the whole body first to learn it.
+                    MemoryStream body = new MemoryStream();
+                    ns.CopyTo(body);
+                    totalBytes = body.Length;
+                    ns = new MemoryStream(body.ToArray());
+                }
                 byte[] b = new byte[totalBytes];
                 int i1 = b.Length;
                 int curPosition = 0;
@@ -57,6 +66,10 @@ namespace Velleno.Base.Utils
                         percent = percentage.ToString() + "%";
                     }
                 }
+                if (curPosition < b.Length)
+                {
+                    throw new WebException("The connection closed after " + curPosition + " of " + b.Length + " bytes.");
+                }
 
                 FileStream fs = new FileStream(@sPath, FileMode.Create, FileAccess.Write);//创建写入文件
                 fs.Write(b, 0, b.Length);//写入下载数据  
@@ -67,6 +80,10 @@ namespace Velleno.Base.Utils
             catch (WebException e)
             {
                 throw new Exception(e.Message, e);
+            }
+            finally
+            {
+                myResp.Close();
             }
         }
     }
