@@ -346,6 +346,7 @@ namespace Velleno.Base
                     s = s + "\r\nLine: " + r.Errors[x].Line.ToString() + " - " + r.Errors[x].ErrorText;
                 }
                 errorMessage = s;
+                o.Dispose();
                 return false;
             }
             Assembly T1 = r.CompiledAssembly;
@@ -359,6 +360,7 @@ namespace Velleno.Base
             if (scriptObject == null)
             {
                 errorMessage = "Error: Couldn't load class.";
+                o.Dispose();
                 return false;
             }
             invokeMemberObj(scriptObject.GetType(), scriptObject, "Scripter", this);
@@ -587,7 +589,10 @@ namespace Velleno.Base.Utils
             }
             finally
             {
-                client.Close();
+                if (client.State == System.ServiceModel.CommunicationState.Faulted)
+                    client.Abort();
+                else
+                    client.Close();
             }
         }
 
@@ -621,7 +626,10 @@ namespace Velleno.Base.Utils
             }
             finally
             {
-                client.Close();
+                if (client.State == System.ServiceModel.CommunicationState.Faulted)
+                    client.Abort();
+                else
+                    client.Close();
             }
         }
 
@@ -637,7 +645,10 @@ namespace Velleno.Base.Utils
             }
             finally
             {
-                client.Close();
+                if (client.State == System.ServiceModel.CommunicationState.Faulted)
+                    client.Abort();
+                else
+                    client.Close();
             }
         }
     }

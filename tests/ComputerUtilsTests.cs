@@ -53,14 +53,14 @@ namespace Velleno.Base.Tests
         }
 
         [Fact]
-        public void GetNetStation_ReturnsTheErrorText_WhenTheDownloadFails()
+        public void NetIPAndGetNetStation_AreEmpty_WhenTheDownloadFails()
         {
             IWebProxy proxy = WebRequest.DefaultWebProxy;
             try
             {
                 WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", Helpers.FreePort());
 
-                Assert.StartsWith("System.Net.WebException", ComputerUtils.Instance.GetNetStation("127.0.0.1"));
+                Assert.Equal("", ComputerUtils.Instance.GetNetStation("127.0.0.1"));
                 Assert.Equal("", ComputerUtils.Instance.NetIP);
             }
             finally

@@ -128,13 +128,13 @@ namespace Velleno.Base.Utils
                     html = wc.DownloadString(url);
                     // Returns the text between the first '[' and the last ']': a page containing
                     // 'a [b] c' yields 'b'. Without brackets both indexes are -1, the length
-                    // becomes -1 and Substring throws, so the catch falls through and the whole
-                    // page is returned; a failed download returns an empty string.
+                    // becomes -1 and Substring throws; then, as after a failed download, the
+                    // result is an empty string.
                     return html.Substring(html.IndexOf('[') + 1, html.LastIndexOf(']') - (html.IndexOf('[') + 1));
                 }
                 catch { }
                 finally { wc.Dispose(); }
-                return html;
+                return "";
             }
         }
         /// <summary> 
@@ -325,11 +325,11 @@ namespace Velleno.Base.Utils
             {
                 doc = wc.DownloadString(url);
             }
-            catch (WebException ex)
+            catch (WebException)
             {
-                // A failed download returns the exception text itself as the location string;
-                // exceptions of other types propagate.
-                return result = ex.ToString();
+                // A failed download returns an empty location string; exceptions of other types
+                // propagate.
+                return result;
             }
             finally
             {
