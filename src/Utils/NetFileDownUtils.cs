@@ -38,7 +38,8 @@ namespace Velleno.Base.Utils
                     MemoryStream body = new MemoryStream();
                     ns.CopyTo(body);
                     totalBytes = body.Length;
-                    ns = new MemoryStream(body.ToArray());
+                    body.Position = 0;
+                    ns = body;
                 }
                 byte[] b = new byte[totalBytes];
                 int i1 = b.Length;
