@@ -35,8 +35,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("ActiveTab", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { MESTxnName });
+                t1.InvokeMember("ActiveTab", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { MESTxnName });
             }
             catch { }
         }
@@ -45,8 +44,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("ChangeProgressBar", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { maximum, value });
+                t1.InvokeMember("ChangeProgressBar", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { maximum, value });
             }
             catch { }
         }
@@ -55,8 +53,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                return (DataSet)t1.InvokeMember("GetLotDataSet", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { });
+                return (DataSet)t1.InvokeMember("GetLotDataSet", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { });
             }
             catch { return null; }
         }
@@ -65,8 +62,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                return (DataSet)t1.InvokeMember("GetLotDataSets", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { });
+                return (DataSet)t1.InvokeMember("GetLotDataSets", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { });
             }
             catch { return null; }
         }
@@ -75,8 +71,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                return (string)t1.InvokeMember("GetLotId", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { });
+                return (string)t1.InvokeMember("GetLotId", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { });
             }
             catch { return ""; }
         }
@@ -85,8 +80,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                return (DataSet)t1.InvokeMember("getParameterDataSet", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { MESTxnPanel, parameterName });
+                return (DataSet)t1.InvokeMember("getParameterDataSet", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { MESTxnPanel, parameterName });
             }
             catch { return null; }
         }
@@ -95,8 +89,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                return (string)t1.InvokeMember("getParameterValue", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { MESTxnPanel, parameterName });
+                return (string)t1.InvokeMember("getParameterValue", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { MESTxnPanel, parameterName });
             }
             catch { return ""; }
         }
@@ -105,9 +98,8 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
                 DataSet ds = new DataSet("SQLDataSet");
-                return (DataSet)t1.InvokeMember("GetDataSetWithSQLString", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { SQLString });
+                return (DataSet)t1.InvokeMember("GetDataSetWithSQLString", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { SQLString });
             }
             catch (Exception e) { MessageBox.Show(e.ToString(), this.ParentFormText, MessageBoxButtons.OK, MessageBoxIcon.Hand); return null; }
         }
@@ -116,8 +108,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                return (DataSet)t1.InvokeMember("GetTabFieldValueSet", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { });
+                return (DataSet)t1.InvokeMember("GetTabFieldValueSet", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { });
             }
             catch { return null; }
         }
@@ -162,8 +153,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                string s = (string)t1.InvokeMember("GetUIText", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { owner, module, controlName, defaultText });
+                string s = (string)t1.InvokeMember("GetUIText", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { owner, module, controlName, defaultText });
                 if (s != null)
                 {
                     return s;
@@ -183,8 +173,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                return (string)t1.InvokeMember("GetWorkflowStepId", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { });
+                return (string)t1.InvokeMember("GetWorkflowStepId", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { });
             }
             catch { return ""; }
         }
@@ -193,8 +182,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("HideTab", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { txnName, isHide });
+                t1.InvokeMember("HideTab", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { txnName, isHide });
             }
             catch { }
         }
@@ -219,8 +207,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("OpenIEURL", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { url });
+                t1.InvokeMember("OpenIEURL", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { url });
             }
             catch { }
         }
@@ -229,8 +216,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("PluginClose", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { });
+                t1.InvokeMember("PluginClose", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { });
             }
             catch { }
         }
@@ -239,8 +225,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("PluginReset", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { });
+                t1.InvokeMember("PluginReset", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { });
             }
             catch { }
         }
@@ -249,8 +234,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("printMRZReport", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { mrzFiles, sourceDataSet, isPreview });
+                t1.InvokeMember("printMRZReport", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { mrzFiles, sourceDataSet, isPreview });
             }
             catch { }
         }
@@ -259,8 +243,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("PrintZPL", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { printerName, zplCode });
+                t1.InvokeMember("PrintZPL", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { printerName, zplCode });
             }
             catch { }
         }
@@ -269,8 +252,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                return (string)t1.InvokeMember("GetSetRegistryInfomation", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { ApplicationName + "." + keyName, "", true });
+                return (string)t1.InvokeMember("GetSetRegistryInfomation", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { ApplicationName + "." + keyName, "", true });
             }
             catch { return ""; }
         }
@@ -279,8 +261,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("RunCommand", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { command });
+                t1.InvokeMember("RunCommand", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { command });
             }
             catch { }
         }
@@ -289,8 +270,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("ButtonClick", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { MESTxnPanel, methodName });
+                t1.InvokeMember("ButtonClick", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { MESTxnPanel, methodName });
             }
             catch { }
         }
@@ -378,8 +358,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("WinsockMsg", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { MESTxnString });
+                t1.InvokeMember("WinsockMsg", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { MESTxnString });
             }
             catch { }
         }
@@ -388,8 +367,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("SendToStatusBar", System.Reflection.BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { message });
+                t1.InvokeMember("SendToStatusBar", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { message });
             }
             catch { }
         }
@@ -398,8 +376,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("SetControlFocus", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { MESTxnPanel, controlName });
+                t1.InvokeMember("SetControlFocus", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { MESTxnPanel, controlName });
             }
             catch { }
         }
@@ -408,8 +385,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("setUIControlStyle", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { MESTxnPanel, controlName, styleString });
+                t1.InvokeMember("setUIControlStyle", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { MESTxnPanel, controlName, styleString });
             }
             catch { }
         }
@@ -418,8 +394,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("SetLotSNFocus", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { });
+                t1.InvokeMember("SetLotSNFocus", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { });
             }
             catch { }
         }
@@ -428,8 +403,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("SetNoLotScan", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { isNoLotScan });
+                t1.InvokeMember("SetNoLotScan", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { isNoLotScan });
             }
             catch { }
         }
@@ -442,8 +416,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("setParameterDataSet", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { MESTxnPanel, parameterName, parameterDataSet, columnWidthName });
+                t1.InvokeMember("setParameterDataSet", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { MESTxnPanel, parameterName, parameterDataSet, columnWidthName });
             }
             catch { }
         }
@@ -452,8 +425,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("setDefaultValue", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { MESTxnPanel, parameterName, parameterValue });
+                t1.InvokeMember("setDefaultValue", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { MESTxnPanel, parameterName, parameterValue });
             }
             catch { }
         }
@@ -462,8 +434,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("showDataWindow", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { yourDataSet, ParentFormText });
+                t1.InvokeMember("showDataWindow", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { yourDataSet, ParentFormText });
             }
             catch { }
         }
@@ -476,8 +447,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("showMessage", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { yourMessage, isWaring });
+                t1.InvokeMember("showMessage", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { yourMessage, isWaring });
             }
             catch { }
         }
@@ -486,8 +456,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("showSOP", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { sopUrl });
+                t1.InvokeMember("showSOP", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { sopUrl });
             }
             catch { }
         }
@@ -498,8 +467,7 @@ namespace Velleno.Base
                 try
                 {
                     Type t1 = MESTxnPlugin.GetType();
-                    object o1 = MESTxnPlugin;
-                    t1.InvokeMember("SpeechText", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { text });
+                    t1.InvokeMember("SpeechText", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { text });
                 }
                 catch { }
             }
@@ -509,8 +477,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                return (string)t1.InvokeMember("UploadFile", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { filename, safeFileName, uploadFilePath });
+                return (string)t1.InvokeMember("UploadFile", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { filename, safeFileName, uploadFilePath });
             }
             catch { return ""; }
         }
@@ -519,8 +486,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("GetSetRegistryInfomation", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { ApplicationName + "." + keyName, keyValue, false });
+                t1.InvokeMember("GetSetRegistryInfomation", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { ApplicationName + "." + keyName, keyValue, false });
             }
             catch { }
         }
@@ -529,8 +495,7 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                object o1 = MESTxnPlugin;
-                t1.InvokeMember("WriteToEventLog", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, o1, new object[] { (int)eventLogType, ParentFormText, eventLog });
+                t1.InvokeMember("WriteToEventLog", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { (int)eventLogType, ParentFormText, eventLog });
             }
             catch { }
         }
