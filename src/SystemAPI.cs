@@ -98,7 +98,6 @@ namespace Velleno.Base
             try
             {
                 Type t1 = MESTxnPlugin.GetType();
-                DataSet ds = new DataSet("SQLDataSet");
                 return (DataSet)t1.InvokeMember("GetDataSetWithSQLString", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, MESTxnPlugin, new object[] { SQLString });
             }
             catch (Exception e) { MessageBox.Show(e.ToString(), this.ParentFormText, MessageBoxButtons.OK, MessageBoxIcon.Hand); return null; }
@@ -274,13 +273,12 @@ namespace Velleno.Base
             }
             catch { }
         }
-        public bool ScriptExecute(string csScript, string scriptImportDll, out string errorMessage, out object scriptObject, System.Boolean isFM40)
+        public bool ScriptExecute(string csScript, string scriptImportDll, out string errorMessage, out object scriptObject, bool isFM40)
         {
             errorMessage = "";
             scriptObject = "";
             this.OrBitScriptVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
             scriptImportDll = scriptImportDll.Trim();
-            string c = csScript;
             CSharpCodeProvider o = new CSharpCodeProvider();
             CompilerParameters p = new CompilerParameters();
             p.ReferencedAssemblies.Add("System.dll");
@@ -317,7 +315,7 @@ namespace Velleno.Base
                 }
             }
             p.GenerateInMemory = true;
-            CompilerResults r = o.CompileAssemblyFromSource(p, c);
+            CompilerResults r = o.CompileAssemblyFromSource(p, csScript);
             if (r.Errors.HasErrors)
             {
                 string s = r.Errors.Count.ToString() + " Errors:";
@@ -329,14 +327,14 @@ namespace Velleno.Base
                 o.Dispose();
                 return false;
             }
-            Assembly T1 = r.CompiledAssembly;
+            Assembly assembly = r.CompiledAssembly;
             string typeName = "";
 
-            foreach (Type t in T1.GetTypes())
+            foreach (Type t in assembly.GetTypes())
             {
                 typeName = t.ToString();
             }
-            scriptObject = T1.CreateInstance(typeName);
+            scriptObject = assembly.CreateInstance(typeName);
             if (scriptObject == null)
             {
                 errorMessage = "Error: Couldn't load class.";
@@ -539,7 +537,7 @@ namespace Velleno.Base.Utils
     {
         public static void OpenApplicationHelpUrl(string ticket, string productName)
         {
-            System.String fileUrl = "";
+            string fileUrl = "";
             Velleno.Base.DatacenterService.DatacenterServiceClient client = new Velleno.Base.DatacenterService.DatacenterServiceClient();
             try
             {
