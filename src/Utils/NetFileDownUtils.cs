@@ -15,8 +15,6 @@ namespace Velleno.Base.Utils
 
         public void DownUpdateFile(string sUrl, string sPath)
         {
-            WebClient wc = new WebClient();
-            long startPosition = 0;
             WebRequest myReq = WebRequest.Create(sUrl);
 
             // GetResponse sits outside the try, so its WebException reaches the caller unwrapped;
@@ -24,7 +22,6 @@ namespace Velleno.Base.Utils
             // message and the inner exception.
             WebResponse myResp = myReq.GetResponse();
             long totalBytes = myResp.ContentLength;
-            startPosition = totalBytes;
 
 
 
@@ -42,28 +39,28 @@ namespace Velleno.Base.Utils
                     ns = body;
                 }
                 byte[] b = new byte[totalBytes];
-                int i1 = b.Length;
+                int bytesFree = b.Length;
                 int curPosition = 0;
                 while (totalBytes > 0)
                 {
                     // Each read fills the buffer from curPosition with at most the bytes still
                     // free, and the loop ends when a read returns zero.
-                    int num = ns.Read(b, curPosition, i1);
-                    if (num == 0)
+                    int bytesRead = ns.Read(b, curPosition, bytesFree);
+                    if (bytesRead == 0)
                     {
                         break;
                     }
                     else
                     {
-                        curPosition = curPosition + num;
-                        i1 = i1 - num;
+                        curPosition = curPosition + bytesRead;
+                        bytesFree = bytesFree - bytesRead;
 
                         //读取进度  
-                        float l1 = curPosition / 1024f;
-                        float l2 = b.Length / 1024f;
+                        float readKb = curPosition / 1024f;
+                        float totalKb = b.Length / 1024f;
                         // With a 2048-byte buffer and 1024 bytes read, this is 1 divided by 2,
                         // times 100, giving '50%'; the division by 1024 cancels out.
-                        int percentage = Convert.ToInt32((l1 / l2) * 100);
+                        int percentage = Convert.ToInt32((readKb / totalKb) * 100);
                         percent = percentage.ToString() + "%";
                     }
                 }
