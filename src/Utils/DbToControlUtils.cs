@@ -95,7 +95,7 @@ namespace Velleno.Base.Utils
             {
                 TreeNode treeNode = new TreeNode();
                 treeNode.Name = dataTable.Rows[i][columnsName].ToString().Trim();
-                treeNode.Text = dataTable.Rows[i][columnsName].ToString().Trim(); ;
+                treeNode.Text = dataTable.Rows[i][columnsName].ToString().Trim();
                 treeNode.Tag = dataTable.Rows[i][columnsTag].ToString();
                 cBox.Items.Add(treeNode);
             }
