@@ -253,17 +253,17 @@ namespace Velleno.Base.Utils
         {
             try
             {
-                String strId = "";
+                String systemType = "";
                 ManagementClass mc = new ManagementClass("Win32_ComputerSystem");
                 ManagementObjectCollection moc = mc.GetInstances();
                 // There is no break here, so with several instances the last one's value wins.
                 foreach (ManagementObject mo in moc)
                 {
-                    strId = mo["SystemType"].ToString();
+                    systemType = mo["SystemType"].ToString();
                 }
                 moc = null;
                 mc = null;
-                return strId;
+                return systemType;
             }
             catch { return "unknow"; }
             finally { }
@@ -273,18 +273,18 @@ namespace Velleno.Base.Utils
         {
             try
             {
-                String strId = "";
+                String memorySize = "";
                 ManagementClass mc = new ManagementClass("Win32_ComputerSystem");
                 ManagementObjectCollection moc = mc.GetInstances();
                 foreach (ManagementObject mo in moc)
                 {
                     // WMI reports the size in bytes, and it is kept as its string form; a failure
                     // yields an empty string here rather than 'unknow'.
-                    strId = mo["TotalPhysicalMemory"].ToString();
+                    memorySize = mo["TotalPhysicalMemory"].ToString();
                 }
                 moc = null;
                 mc = null;
-                return strId;
+                return memorySize;
             }
             catch { return ""; }
         }
