@@ -73,6 +73,10 @@ namespace Velleno.Base.Tests
                     }
                 };
                 timer.Start();
+                // Mono's WCF client can post its reply to the WinForms context of the very thread that
+                // waits for it, and then hangs until its timeout: the action runs with no such context.
+                WindowsFormsSynchronizationContext.AutoInstall = false;
+                SynchronizationContext.SetSynchronizationContext(null);
                 action();
             }
             return texts;

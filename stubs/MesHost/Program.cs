@@ -25,6 +25,9 @@ namespace MesHost
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             SystemAPI api = new SystemAPI();
             api.MESTxnPlugin = new MesPlugin(AppDomain.CurrentDomain.BaseDirectory);
+            // No WinForms context on this thread: Mono's WCF client can post its reply to it while the
+            // thread waits for that reply, and then hangs until its timeout.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             api.MESTxnPanel = new Panel();
             api.ParentFormText = "MesHost";
             api.ApplicationName = "MesHost";
